@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using PeltaLix.ForgeReforgedCompat;
 using UnityEngine;
 using Xunit;
+using Hooks = ReforgedPotential.ReforgedPotential.InventoryGuiPatch;
 
 public class PluginTests
 {
@@ -21,9 +23,37 @@ public class PluginTests
         return text.ToString();
     }
 
-    [Fact]
-    public void Start_RunsAwakeAndLogsWhatItFound()
+    // Upgrades an item holding the given data as the game's patched DoCrafting does, with the local player
+    // at the station; returns the DoCrafting hook's result, the old item and the item now in its slot.
+    private static (bool, ItemDrop.ItemData, ItemDrop.ItemData) Upgrade(CraftingStation station, Dictionary<string, string> data)
     {
-        Assert.Contains("[Info:ForgeReforgedCompat] Reforged Potential is not installed - nothing to patch.", StartLog);
+        var player = Player.m_localPlayer = new Player { m_currentStation = station };
+        var item = new ItemDrop.ItemData { m_gridPos = new Vector2i(1, 0), m_customData = data };
+        item.m_shared.m_name = "$item_axe";
+        player.GetInventory().m_inventory.Add(item);
+        var result = Hooks.DoCraftingPrefix(new InventoryGui { m_craftUpgradeItem = item }, player);
+        return (result, item, player.GetInventory().GetItemAt(1, 0));
+    }
+
+    [Fact]
+    public void Start_RunsAwakeAndPatchesTheFourHooks()
+    {
+        Assert.Contains("[Info:ForgeReforgedCompat] 4/4 Reforged Potential hooks patched.", StartLog);
+    }
+
+    [Fact]
+    public void Carry_CopiesMissingKeysOntoTheNewItemAndKeepsItsOwn()
+    {
+        var station = new GameObject().AddComponent<CraftingStation>();
+        var (result, _, now) = Upgrade(station, new Dictionary<string, string> { ["tier"] = "2", ["enchant"] = "fire" });
+        Assert.False(result);
+        Assert.Equal(new Dictionary<string, string> { ["tier"] = "3", ["enchant"] = "fire" }, now.m_customData);
+    }
+
+    [Fact]
+    public void Carry_ItemWithoutCustomDataGetsOnlyTheTier()
+    {
+        var (_, _, now) = Upgrade(null, new Dictionary<string, string>());
+        Assert.Equal(new Dictionary<string, string> { ["tier"] = "1" }, now.m_customData);
     }
 }
