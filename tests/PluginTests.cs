@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using ForgeOfEnchantment.Integration;
 using PeltaLix.ForgeReforgedCompat;
 using UnityEngine;
 using Xunit;
@@ -35,6 +36,9 @@ public class PluginTests
         return (result, item, player.GetInventory().GetItemAt(1, 0));
     }
 
+    // Runs the two void hooks, whose tier effect shows only in the log, and returns what they logged.
+    private static string ScreenHooks() => Output(() => { Hooks.SetupCraftingPrefix(); Hooks.SetRecipePostfix(); });
+
     [Fact]
     public void Start_RunsAwakeAndPatchesTheFourHooks()
     {
@@ -51,9 +55,35 @@ public class PluginTests
     }
 
     [Fact]
-    public void Carry_ItemWithoutCustomDataGetsOnlyTheTier()
+    public void ForgeSkip_AtTheForgeAllFourHooksAreSkipped()
     {
-        var (_, _, now) = Upgrade(null, new Dictionary<string, string>());
+        var forge = new GameObject();
+        forge.AddComponent<ForgeStationMarker>();
+        var (result, old, now) = Upgrade(forge.AddComponent<CraftingStation>(), new Dictionary<string, string> { ["tier"] = "2" });
+        Assert.True(result);
+        Assert.Same(old, now);
+        Assert.Equal("2", now.m_customData["tier"]);
+        Assert.True(Hooks.OnCraftPressedPrefix());
+        Assert.Equal("", ScreenHooks());
+    }
+
+    [Fact]
+    public void AtNoStation_TheHooksRun_AndAnItemWithoutCustomDataGetsOnlyTheTier()
+    {
+        var (result, _, now) = Upgrade(null, new Dictionary<string, string>());
+        Assert.False(result);
         Assert.Equal(new Dictionary<string, string> { ["tier"] = "1" }, now.m_customData);
+        Assert.False(Hooks.OnCraftPressedPrefix());
+        Assert.Equal(2, ScreenHooks().Split('\n', StringSplitOptions.RemoveEmptyEntries).Length);
+    }
+
+    [Fact]
+    public void ForgeSkip_AFailingForgeCheckWarnsOnceAndLeavesTheHooksActive()
+    {
+        // A station on no GameObject makes IsForge throw.
+        Player.m_localPlayer = new Player { m_currentStation = new CraftingStation() };
+        var log = Output(() => { Assert.False(Hooks.OnCraftPressedPrefix()); Assert.False(Hooks.OnCraftPressedPrefix()); });
+        Assert.StartsWith("[Warning:ForgeReforgedCompat] Forge check failed, leaving Reforged Potential active: ", log);
+        Assert.Single(log.Split('\n', StringSplitOptions.RemoveEmptyEntries));
     }
 }
