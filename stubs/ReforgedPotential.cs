@@ -7,7 +7,7 @@ namespace ReforgedPotential
 {
     public class ReforgedPotential
     {
-        public const string TierKey = "tier";
+        private const string TierKey = "tier";
         private static readonly ManualLogSource Log = new ManualLogSource("ReforgedPotential");
 
         public static class InventoryGuiPatch
