@@ -157,8 +157,7 @@ namespace PeltaLix.ForgeReforgedCompat
             if (__state == null || __1 == null) return;
             try
             {
-                // The cast makes GetInventory bind to Humanoid's method.
-                var inv = (__1 as Humanoid).GetInventory();
+                var inv = __1.GetInventory();
                 if (inv == null) return;
                 var result = inv.GetItemAt(__state.Pos.x, __state.Pos.y);
                 // Only a new item of the same kind in the upgraded item's slot gets the data; keys it
